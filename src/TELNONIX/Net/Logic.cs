@@ -1,0 +1,12 @@
+namespace TELNONIX.Net
+{
+	/// <summary>
+	/// Summary description for Logic.
+	/// </summary>
+	public class Logic
+	{
+		public Logic()
+		{
+		}
+	}
+}
