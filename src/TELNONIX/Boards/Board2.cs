@@ -120,7 +120,7 @@ namespace TELNONIX.Boards
 				for (int j = 0; j < 9; j++)
 				{
 					// Tiles are spaced 1.25 units apart, so tile (8, 8) sits at 10, 10. Tiles
-					// start with no walls and no pawn.
+					// start with no walls; only the start tiles hold a pawn.
 					MyTiles[i,j] = new Tile(i, j, new Point3Df(i * 1.25f, j * 1.25f, 0.01f), new Point3Df(1.0f, 1.0f, 0.15f));
 					MyTiles[i, j].WallUp = false;
 					MyTiles[i, j].WallRight = false;
@@ -128,6 +128,9 @@ namespace TELNONIX.Boards
 					TELNONIX.Geometry.Namestack.al.Add(MyTiles[i, j]);
 				}
 			}
+			// The two start tiles hold their pawns, so no pawn can step onto an unmoved one.
+			MyTiles[4, 0].Player = PlayerContents.Player1;
+			MyTiles[4, 8].Player = PlayerContents.Player2;
 			// Walls 0 to 9 go to the second player and are stacked at x = -2.5, one every 1.25
 			// units; their wall numbers are 1 to 10, matching the 1-based wn used when placing.
 			for (int i = 0; i < 10; i++)

@@ -315,6 +315,13 @@ namespace TELNONIX.Net
 					// several commands or part of one.
 					RecievedMessages++;
 					int received = socket.EndReceive(asyncResult);
+					// Nothing received means the server closed the connection; receiving again
+					// would only return nothing at once, over and over.
+					if(received == 0){
+						PostEvent(new ClientEventArgs(new Net.Messages.Say("Disconnected.")));
+						Disconnect();
+						return;
+					}
 					string rcvMsg = Encoding.ASCII.GetString(buffer,0,received);
 					// Each chunk is parsed alone; a command split across two reads is handled as
 					// two fragments.

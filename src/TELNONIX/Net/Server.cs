@@ -162,7 +162,8 @@ namespace TELNONIX.Net
 		{
 			lock(ConnectedUsers)
 			{
-				foreach(User user in ConnectedUsers)
+				// A closed user's receive callback removes it from the list, so walk a copy.
+				foreach(User user in ConnectedUsers.ToArray())
 					user.Disconnect();
 			}
 			ConnectedUsers.Clear();
@@ -405,7 +406,9 @@ namespace TELNONIX.Net
 		/// <param name="asyncResult">[IAsyncResult] asyncResult: asycronous callback variables to store in a User instance.</param>
 		private void OnClientConnect(IAsyncResult asyncResult)
 		{
-			User user = new User("Waiting for server...");
+			// No dots in the name until the user's own arrives: names are sent to the clients, where
+			// a dot ends a command.
+			User user = new User("Waiting for server");
 			try
 			{
 				user.workSocket = socketListener.EndAccept(asyncResult);
@@ -498,7 +501,11 @@ namespace TELNONIX.Net
 			lock(Synchronizer)
 			{
 				foreach(User u in ConnectedUsers)
+				{
+					// The server's own board shows the same names as the clients' boards.
+					Board.GetPlayerFromNumber(u.playerNumber).Pawn.Name = u.name;
 					user.SendMessage("name " + u.playerNumber + " " + u.name);
+				}
 			}
 		}
         #region Starting/Ending

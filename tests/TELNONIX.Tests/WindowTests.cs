@@ -1,0 +1,83 @@
+using System;
+using System.Collections;
+using System.Net;
+using System.Net.Sockets;
+using System.Windows.Forms;
+using Tao.Platform.Windows;
+using TELNONIX.Boards;
+using TELNONIX.Forms;
+using TELNONIX.Geometry;
+using TELNONIX.Net;
+using Xunit;
+
+namespace TELNONIX.Tests
+{
+	/// <summary>
+	/// The windows, opened on the X display.
+	/// </summary>
+	public class WindowTests
+	{
+		private static Control Find(Form form, string name)
+		{
+			return form.Controls.Find(name, true)[0];
+		}
+
+		[Fact]
+		public void TheWinnerDialogShowsItsImageAndName()
+		{
+			Winner w = new Winner("Ann");
+			PictureBox picture = (PictureBox)Find(w, "pictureBox1");
+			Assert.Equal(250, picture.Image.Width);
+			Assert.Equal(31, picture.Image.Height);
+			Assert.Equal("Ann", Find(w, "labelName").Text);
+			w.Dispose();
+		}
+
+		[Fact]
+		public void TheMainWindowPicksHostsAndDisconnects()
+		{
+			MainForm form = new MainForm();
+			form.Show();
+			for (int i = 0; i < 30; i++)
+				Game.Pump();
+
+			// The camera looks at tile (4, 4); it lies on top at the centre of the view.
+			Control view = Find(form, "glControl");
+			Assert.IsType<SimpleOpenGlControl>(view);
+			ArrayList picked = form.Pick(view.Width / 2, view.Height / 2);
+			Tile t = (Tile)picked[picked.Count - 1];
+			Assert.Equal(4, t.X);
+			Assert.Equal(4, t.Y);
+
+			// Host Game on a free port, then a second player joins.
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			Find(form, "textPort").Text = port.ToString();
+			Find(form, "textName").Text = "Ann";
+			form.Menu.MenuItems[0].MenuItems[0].PerformClick();
+			StatusBar status = (StatusBar)Find(form, "statusBar1");
+			// The shown board's first pawn, by its pick name, learns the host's name.
+			for (int i = 0; i < 500 && ((Pawn)Namestack.al[1]).Name != "Ann"; i++)
+				Game.Pump();
+			Recorder events = new Recorder();
+			Client other = new Client("Bob", new Board2());
+			other.EventHandler += new Client.ClientEventHandler(events.OnClientEvent);
+			other.Connect(new IPEndPoint(IPAddress.Loopback, port));
+			for (int i = 0; i < 500 && status.Panels[0].Text != "Ann's turn"; i++)
+				Game.Pump();
+			Assert.Equal("Server Online.", status.Panels[2].Text);
+			Assert.Equal("Ann's turn", status.Panels[0].Text);
+			Assert.Equal(2, other.PlayerNumber);
+
+			// Disconnect stops the server; the other player is told.
+			form.Menu.MenuItems[0].MenuItems[2].PerformClick();
+			for (int i = 0; i < 500 && !(events.Said("Disconnected.") && status.Panels[2].Text == "Server Offline."); i++)
+				Game.Pump();
+			Assert.True(events.Said("Disconnected."));
+			Assert.Equal("Server Offline.", status.Panels[2].Text);
+			form.Close();
+		}
+	}
+}
