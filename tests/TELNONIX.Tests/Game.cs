@@ -91,7 +91,8 @@ namespace TELNONIX.Tests
 			Server.Port = Port;
 			Server.Listen(turnSeconds);
 			One = Join("Ann", OneEvents);
-			for (int i = 0; i < 500 && One.PlayerNumber == 0; i++)
+			// Player 1 is seated and named before player 2 comes.
+			for (int i = 0; i < 500 && !(Server.UserOf(1) != null && Server.UserOf(1).name == "Ann"); i++)
 				Pump();
 			Two = Join("Ann", TwoEvents);
 			WaitForTurn(1);
@@ -124,13 +125,7 @@ namespace TELNONIX.Tests
 			for (int i = 0; i < 500 && !(TurnOf(OneEvents) == player && TurnOf(TwoEvents) == player); i++)
 				Pump();
 			if (TurnOf(OneEvents) != player || TurnOf(TwoEvents) != player)
-			{
-				string d = "";
-				foreach (object o in ServerEvents.Events) d += "\nS " + o + " " + ((o is Net.Messages.TextMessage) ? ((Net.Messages.TextMessage)o).Text : "");
-				foreach (object o in OneEvents.Events) d += "\n1 " + o + " " + ((o is Net.Messages.TextMessage) ? ((Net.Messages.TextMessage)o).Text : "");
-				foreach (object o in TwoEvents.Events) d += "\n2 " + o + " " + ((o is Net.Messages.TextMessage) ? ((Net.Messages.TextMessage)o).Text : "");
-				throw new Exception("The turn did not pass to player " + player + "." + d);
-			}
+				throw new Exception("The turn did not pass to player " + player + ".");
 		}
 
 		private static int TurnOf(Recorder events)

@@ -190,8 +190,9 @@ namespace TELNONIX.Tests
 				// At zero the turn passes, and a keepalive goes out that both clients echo.
 				g.WaitForTurn(2);
 				Assert.NotNull(g.OneEvents.Last(typeof(Net.Messages.Timer)));
-				for (int i = 0; i < 500 && g.Server.UserOf(1).AliveCount != 2; i++)
+				for (int i = 0; i < 500 && !(g.Server.UserOf(1).AliveCount == 2 && g.Server.UserOf(2).AliveCount == 2); i++)
 					Game.Pump();
+				Assert.Equal(2, g.Server.UserOf(1).AliveCount);
 				Assert.Equal(2, g.Server.UserOf(2).AliveCount);
 
 				// A client whose echo is missing at the next round is reported.

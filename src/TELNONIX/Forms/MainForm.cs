@@ -625,7 +625,9 @@ namespace TELNONIX.Forms
 				if (picked.Count > 0 && client.Handle_MouseClick(e.X, e.Y, picked) == Client.ClickState.OK)
 					mouseMode = MouseMode.Dragging;
 			}
-			else if (e.Button == MouseButtons.Right)
+			// Under Mono the buttons still held come along, so a right click while dragging with
+			// the left button is Left | Right.
+			else if ((e.Button & MouseButtons.Right) == MouseButtons.Right)
 			{
 				Wall w = (client == null) ? null : client.PickedObject as Wall;
 				if (w != null)
