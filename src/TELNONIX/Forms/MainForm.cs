@@ -514,9 +514,10 @@ namespace TELNONIX.Forms
 			else if (message is WhoseTurn)
 			{
 				statusBarPanel1.Text = ((WhoseTurn)message).Name + "'s turn";
-				// Player 2 plays from the far side of the board.
-				if (client != null && client.PlayerNumber == 2 && camera.Dest.Eye.Y < 5.5f)
-					camera.MoveTo(5.5f, 20f, 13f, 5.5f, 5.5f, 0f, 0f, 0f, 1f);
+				// Each player looks from behind its own start row: player 2 from the far side.
+				float side = (client != null && client.PlayerNumber == 2) ? 20f : -9f;
+				if (client != null && camera.Dest.Eye.Y != side)
+					camera.MoveTo(5.5f, side, 13f, 5.5f, 5.5f, 0f, 0f, 0f, 1f);
 			}
 			else if (message is Net.Messages.Timer)
 				statusBarPanel2.Text = ((Net.Messages.Timer)message).TimeRemaining + " s";
