@@ -77,7 +77,68 @@ namespace TELNONIX.Tests
 				Game.Pump();
 			Assert.True(events.Said("Disconnected."));
 			Assert.Equal("Server Offline.", status.Panels[2].Text);
+
+			// Help > About shows the About dialog; a timer closes it.
+			aboutShown = false;
+			Timer closer = new Timer();
+			closer.Interval = 200;
+			closer.Tick += new EventHandler(CloseAbout);
+			closer.Start();
+			form.Menu.MenuItems[1].MenuItems[0].PerformClick();
+			closer.Stop();
+			Assert.True(aboutShown);
 			form.Close();
+		}
+
+		private bool aboutShown;
+
+		private void CloseAbout(object sender, EventArgs e)
+		{
+			foreach (Form f in Application.OpenForms)
+			{
+				if (f is AboutForm)
+				{
+					aboutShown = true;
+					f.Close();
+					return;
+				}
+			}
+		}
+
+		[Fact]
+		public void AJoiningWindowLooksFromItsOwnSide()
+		{
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			Server server = new Server(new Board2());
+			server.Port = port;
+			server.Listen(Int32.MaxValue);
+			Client first = new Client("Ann", new Board2());
+			first.Connect(new IPEndPoint(IPAddress.Loopback, port));
+			for (int i = 0; i < 100; i++)
+				Game.Pump();
+
+			MainForm form = new MainForm();
+			form.Show();
+			Find(form, "textPort").Text = port.ToString();
+			form.Menu.MenuItems[0].MenuItems[1].PerformClick();
+			StatusBar status = (StatusBar)Find(form, "statusBar1");
+			for (int i = 0; i < 500 && status.Panels[0].Text != "Ann's turn"; i++)
+				Game.Pump();
+			// The camera glides over to player 2's side: the row nearest the bottom of the view
+			// is now the far row, y 8.
+			for (int i = 0; i < 100; i++)
+				Game.Pump();
+			Control view = Find(form, "glControl");
+			ArrayList picked = form.Pick(view.Width / 2 + view.Width / 10, view.Height * 3 / 4);
+			Tile t = (Tile)picked[picked.Count - 1];
+			Assert.True(t.Y >= 6, "tile " + t.X + ", " + t.Y);
+
+			form.Close();
+			server.StopListening();
+			server.DisconnectAllUsers();
 		}
 	}
 }
