@@ -82,10 +82,7 @@ namespace TELNONIX.Tests
 
 		public Game(int turnSeconds)
 		{
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			Port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			Port = FreePort();
 			Server = new TestServer(new Board2());
 			Server.EventHandler += new Server.ServerEventHandler(ServerEvents.OnServerEvent);
 			Server.Port = Port;
@@ -98,6 +95,18 @@ namespace TELNONIX.Tests
 			WaitForTurn(1);
 			for (int i = 0; i < 500 && !(One.Board.Player2.Pawn.Name == "Ann (2)" && Two.Name == "Ann (2)"); i++)
 				Pump();
+		}
+
+		/// <summary>
+		/// A port on this machine that nothing listens at.
+		/// </summary>
+		public static int FreePort()
+		{
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			return port;
 		}
 
 		public Client Join(string name, Recorder events)

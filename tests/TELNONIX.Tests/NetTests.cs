@@ -70,6 +70,29 @@ namespace TELNONIX.Tests
 		}
 
 		[Fact]
+		public void NamesSentBeforeTheLoginsKeepTheCommandsWhole()
+		{
+			Server server = new Server(new Board2());
+			server.Port = Game.FreePort();
+			server.Listen(Int32.MaxValue);
+			// Two players that have not sent their names yet.
+			TcpClient first = new TcpClient("127.0.0.1", server.Port);
+			TcpClient second = new TcpClient("127.0.0.1", server.Port);
+			second.ReceiveTimeout = 5000;
+			string text = "";
+			byte[] reply = new byte[1024];
+			while (text.IndexOf("PlayerTurn") < 0)
+				text += Encoding.ASCII.GetString(reply, 0, second.GetStream().Read(reply, 0, reply.Length));
+			foreach (string command in text.Split('.'))
+				Assert.True(command == "" || command.StartsWith("Player") || command.StartsWith("name"), command);
+			Assert.Contains("name 2 Waiting for server (2)", text);
+			first.Close();
+			second.Close();
+			server.StopListening();
+			server.DisconnectAllUsers();
+		}
+
+		[Fact]
 		public void MovesAndJumpsReachEveryBoardAndPassTheTurn()
 		{
 			using (Game g = new Game(Int32.MaxValue))

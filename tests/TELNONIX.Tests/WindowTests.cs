@@ -50,10 +50,7 @@ namespace TELNONIX.Tests
 			Assert.Equal(4, t.Y);
 
 			// Host Game on a free port, then a second player joins.
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			int port = Game.FreePort();
 			Find(form, "textPort").Text = port.ToString();
 			Find(form, "textName").Text = "Ann";
 			form.Menu.MenuItems[0].MenuItems[0].PerformClick();
@@ -108,10 +105,7 @@ namespace TELNONIX.Tests
 		[Fact]
 		public void AJoiningWindowLooksFromItsOwnSide()
 		{
-			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
+			int port = Game.FreePort();
 			Server server = new Server(new Board2());
 			server.Port = port;
 			server.Listen(Int32.MaxValue);
