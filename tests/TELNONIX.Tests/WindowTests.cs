@@ -55,8 +55,9 @@ namespace TELNONIX.Tests
 			Find(form, "textName").Text = "Ann";
 			form.Menu.MenuItems[0].MenuItems[0].PerformClick();
 			StatusBar status = (StatusBar)Find(form, "statusBar1");
-			// The shown board's first pawn, by its pick name, learns the host's name.
-			for (int i = 0; i < 500 && ((Pawn)Namestack.al[1]).Name != "Ann"; i++)
+			// The host's name has reached the server: the shown board's first pawn (by its pick
+			// name) learns it, or the log names the player when the name came first.
+			for (int i = 0; i < 500 && ((Pawn)Namestack.al[1]).Name != "Ann" && Find(form, "textLog").Text.IndexOf("Ann logged on") < 0; i++)
 				Game.Pump();
 			Recorder events = new Recorder();
 			Client other = new Client("Bob", new Board2());
@@ -106,12 +107,12 @@ namespace TELNONIX.Tests
 		public void AJoiningWindowLooksFromItsOwnSide()
 		{
 			int port = Game.FreePort();
-			Server server = new Server(new Board2());
+			TestServer server = new TestServer(new Board2());
 			server.Port = port;
 			server.Listen(Int32.MaxValue);
 			Client first = new Client("Ann", new Board2());
 			first.Connect(new IPEndPoint(IPAddress.Loopback, port));
-			for (int i = 0; i < 100; i++)
+			for (int i = 0; i < 500 && !(server.UserOf(1) != null && server.UserOf(1).name == "Ann"); i++)
 				Game.Pump();
 
 			MainForm form = new MainForm();
