@@ -59,10 +59,7 @@ namespace TELNONIX.Boards
 		/// </summary>
 		protected void DrawBox(Point3Df offset, Point3Df size, Color4f color)
 		{
-			Tao.OpenGl.Gl.glPushName(Namestack.al.IndexOf(this));
-			Colors.SetGlColor(color);
-			Shapes.DrawCube(new Point3Df(Position.X + offset.X, Position.Y + offset.Y, Position.Z + offset.Z), size);
-			Tao.OpenGl.Gl.glPopName();
+			Shapes.DrawPickableCube(this, color, new Point3Df(Position.X + offset.X, Position.Y + offset.Y, Position.Z + offset.Z), size);
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using Tao.OpenGl;
 using TELNONIX.Geometry;
 
 namespace TELNONIX.Boards
@@ -64,10 +63,7 @@ namespace TELNONIX.Boards
 
 		public void Draw()
 		{
-			Gl.glPushName(Namestack.al.IndexOf(this));
-			Colors.SetGlColor(MyColor);
-			Shapes.DrawCube(MyPosition, MySize);
-			Gl.glPopName();
+			Shapes.DrawPickableCube(this, MyColor, MyPosition, MySize);
 			UpdateMe = false;
 		}
 	}

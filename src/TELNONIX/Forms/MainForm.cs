@@ -374,7 +374,9 @@ namespace TELNONIX.Forms
 			try
 			{
 				string seconds = textTurn.Text.Trim();
-				int limit = (seconds == "" || Convert.ToInt32(seconds) == 0) ? Int32.MaxValue : Convert.ToInt32(seconds);
+				int limit = (seconds == "") ? 0 : Convert.ToInt32(seconds);
+				if (limit == 0)
+					limit = Int32.MaxValue;
 				server = new Server(new Board2());
 				// The server's board took the pick names over; give them back to the shown board.
 				Namestack.al.Clear();

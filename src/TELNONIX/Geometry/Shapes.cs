@@ -33,5 +33,16 @@ namespace TELNONIX.Geometry
 			Gl.glVertex3f(x1, y0, z0); Gl.glVertex3f(x1, y1, z0); Gl.glVertex3f(x1, y1, z1); Gl.glVertex3f(x1, y0, z1);
 			Gl.glEnd();
 		}
+
+		/// <summary>
+		/// Draws one box in the given colour under owner's pick name, its index in Namestack.al.
+		/// </summary>
+		public static void DrawPickableCube(object owner, Color4f color, Point3Df position, Point3Df size)
+		{
+			Gl.glPushName(Namestack.al.IndexOf(owner));
+			Colors.SetGlColor(color);
+			DrawCube(position, size);
+			Gl.glPopName();
+		}
 	}
 }
