@@ -56,9 +56,11 @@ namespace TELNONIX {
 			Alpha = 0;
 		}
 		/// <summary>
-		/// Only the eye target changes; Source, Dest.At and Dest.Up keep their values.
+		/// Only the eye target changes; Dest.At and Dest.Up keep their values, and the move starts
+		/// from the current Pos.
 		/// </summary>
 		public void MoveTo(float eyex,float eyey,float eyez) {
+			Source.Clone(Pos);
 			Dest.Eye.X = eyex; Dest.Eye.Y = eyey; Dest.Eye.Z = eyez;
 			Alpha = 0;
 			Moving = true;
@@ -82,14 +84,14 @@ namespace TELNONIX {
 
 		/// <summary>
 		/// Returns true on every step that moved Pos, including the one that ends the move.
-		/// Example: factor 0.3 gives Alpha 0.3, 0.6 and 0.9, then 1.2 on the fourth call, which
-		/// clears Moving and blends with A = 1.2.
+		/// Example: factor 0.3 gives Alpha 0.3, 0.6 and 0.9, then 1 on the fourth call, which
+		/// clears Moving and leaves Pos on Dest.
 		/// </summary>
 		public bool MoveTowardDestination(float factor) 
 		{
 			if (Moving) {
 				Alpha += factor;
-				if (Alpha >= 1) Moving = false;
+				if (Alpha >= 1) { Alpha = 1; Moving = false; }
 				float A = Alpha;
 				Pos.Eye.X = (1-A)*Source.Eye.X + A*Dest.Eye.X;
 				Pos.Eye.Y = (1-A)*Source.Eye.Y + A*Dest.Eye.Y;

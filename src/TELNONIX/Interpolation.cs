@@ -17,6 +17,6 @@ namespace TELNONIX {
 		public static float SineInterpolation(float p,float a,float b) 
 			{ return (float)System.Math.Sin(p)*(b-a); }
 		public static float CosineInterpolation(float p,float a,float b) 
-			{ return (float)System.Math.Sin(p)*(b-a); }
+			{ return (float)System.Math.Cos(p)*(b-a); }
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using TELNONIX.Boards;
@@ -72,7 +73,7 @@ namespace TELNONIX.Tests
 		[Fact]
 		public void NamesSentBeforeTheLoginsKeepTheCommandsWhole()
 		{
-			Server server = new Server(new Board2());
+			TestServer server = new TestServer(new Board2());
 			server.Port = Game.FreePort();
 			server.Listen(Int32.MaxValue);
 			// Two players that have not sent their names yet.
@@ -86,6 +87,14 @@ namespace TELNONIX.Tests
 			foreach (string command in text.Split('.'))
 				Assert.True(command == "" || command.StartsWith("Player") || command.StartsWith("name"), command);
 			Assert.Contains("name 2 Waiting for server (2)", text);
+
+			// The second player's end of the connection closes, as when its program ends: it
+			// leaves the game.
+			second.Client.Shutdown(SocketShutdown.Send);
+			for (int i = 0; i < 100 && server.UserOf(2) != null; i++)
+				Game.Pump();
+			Assert.Null(server.UserOf(2));
+			Assert.NotNull(server.UserOf(1));
 			first.Close();
 			second.Close();
 			server.StopListening();
@@ -120,7 +129,7 @@ namespace TELNONIX.Tests
 			using (Game g = new Game(Int32.MaxValue))
 			{
 				Assert.Equal(Client.ClickState.Invalid, g.Two.Handle_MouseClick(0, 0, List(g.Two.Player.Pawn)));
-				string[] refused = { "move down", "jump up", "placehwall 8 0 1" };
+				string[] refused = { "move down", "jump up", "placehwall 8 0 1", "placehwall a 0 1", "placevwall 0 b 1" };
 				foreach (string command in refused)
 				{
 					bool thrown = false;
@@ -137,6 +146,14 @@ namespace TELNONIX.Tests
 				Assert.Equal(1, g.Server.PlayerTurn);
 				AssertEverywhere(g, 2, 4, 8);
 				Assert.Equal(10, g.Server.Board.Player1.WallsRemaining);
+
+				// Clicking or letting go over nothing while holding the pawn drops it.
+				Assert.Equal(Client.ClickState.OK, g.One.Handle_MouseClick(0, 0, List(g.One.Player.Pawn)));
+				Assert.Equal(Client.ClickState.Invalid, g.One.Handle_MouseClick(0, 0, new ArrayList()));
+				Assert.Equal(Client.ClickState.OK, g.One.Handle_MouseClick(0, 0, List(g.One.Player.Pawn)));
+				Assert.Equal(Client.ReleaseState.Invalid, g.One.Handle_MouseRelease(0, 0, new ArrayList()));
+				Assert.Equal(Client.MoveStates.ChooseStart, g.One.MoveState);
+				Assert.Null(g.One.PickedObject);
 			}
 		}
 
@@ -182,6 +199,23 @@ namespace TELNONIX.Tests
 				Assert.True(g.OneEvents.Said("Ann (2) says \"hello there\""));
 				Assert.True(g.TwoEvents.Said("Ann (2) says \"hello there\""));
 			}
+
+			// A line that comes in two reads is read whole.
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			Recorder events = new Recorder();
+			Client c = new Client("Cy", new Board2());
+			c.EventHandler += new Client.ClientEventHandler(events.OnClientEvent);
+			c.Connect((IPEndPoint)listener.LocalEndpoint);
+			Socket server = listener.AcceptSocket();
+			server.Send(Encoding.ASCII.GetBytes("say Bo says \"hello the"));
+			System.Threading.Thread.Sleep(300);
+			server.Send(Encoding.ASCII.GetBytes("re\"."));
+			for (int i = 0; i < 500 && !events.Said("Bo says \"hello there\""); i++)
+				Game.Pump();
+			Assert.True(events.Said("Bo says \"hello there\""));
+			server.Close();
+			listener.Stop();
 		}
 
 		[Fact]

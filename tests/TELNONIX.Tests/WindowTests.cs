@@ -134,6 +134,16 @@ namespace TELNONIX.Tests
 			form.Close();
 			server.StopListening();
 			server.DisconnectAllUsers();
+
+			// A glide in steps that do not add up to one ends on its place, and the next glide
+			// starts from there.
+			Camera camera = new Camera(0f, 0f, 0f, 0f, 0f, 0f, 0f, 0f, 1f);
+			camera.MoveTo(10f, 0f, 0f, 0f, 0f, 0f, 0f, 0f, 1f);
+			while (camera.MoveTowardDestination(0.3f)) { }
+			Assert.Equal(10f, camera.Pos.Eye.X, 3);
+			camera.MoveTo(20f, 0f, 0f);
+			camera.MoveTowardDestination(0.5f);
+			Assert.Equal(15f, camera.Pos.Eye.X, 3);
 		}
 	}
 }

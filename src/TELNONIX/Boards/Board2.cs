@@ -638,9 +638,6 @@ namespace TELNONIX.Boards
                     // afterwards the search belongs to the second player.
                     if (!PathToVictoryExists(this.Player1) || !PathToVictoryExists(this.Player2))
                         r = true;
-                    // Restores the search for the player it held before, though it still runs with
-                    // the probe wall in place because the flags are restored afterwards.
-                    UpdateBFS(P);
 					t1.WallUp = OldUp1;
 					t1.AnnexUp = OldUp2;
 					t1.WallRight = OldRight1;
@@ -649,6 +646,9 @@ namespace TELNONIX.Boards
 					t2.AnnexUp = OldUp4;
 					t2.WallRight = OldRight3;
 					t2.AnnexRight = OldRight4;
+                    // Restores the search for the player it held before, on the board without the
+                    // probe wall.
+                    UpdateBFS(P);
                     
                     return r;
 
@@ -660,7 +660,6 @@ namespace TELNONIX.Boards
 					t2.AnnexRight = true;
                     if (!PathToVictoryExists(this.Player1) || !PathToVictoryExists(this.Player2))
                         r = true;
-                    UpdateBFS(P);
 					t1.WallUp = OldUp1;
 					t1.AnnexUp = OldUp2;
 					t1.WallRight = OldRight1;
@@ -669,6 +668,7 @@ namespace TELNONIX.Boards
 					t2.AnnexUp = OldUp4;
 					t2.WallRight = OldRight3;
 					t2.AnnexRight = OldRight4;
+                    UpdateBFS(P);
                     return r;
 
 				default:

@@ -141,7 +141,7 @@ namespace TELNONIX.Geometry
         public static Color4f Wallpaper1 { get { return new Color4f(0.5f, 0.54f, 0.85f, 0.8f); } }  // #8289D9
 		public static Color4f Wallpaper2{get{ return new Color4f(1.0f, 0.91f, 0.1f, 0.8f);}}  // dba819 became fac918
 		public static Color4f Red{get{ return new Color4f(1.0f, 0.0f, 0.0f, 1.0f);}}
-		public static Color4f Yellow{get{ return new Color4f(0.0f, 1.0f, 1.0f, 1.0f);}}
+		public static Color4f Yellow{get{ return new Color4f(1.0f, 1.0f, 0.0f, 1.0f);}}
 		public static Color4f Gray{get{ return new Color4f(0.5f, 0.5f, 0.5f, 1.0f);}}
 
 		

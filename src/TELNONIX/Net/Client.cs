@@ -76,6 +76,10 @@ namespace TELNONIX.Net
 		/// read it without copying first.
 		/// </summary>
 		byte[] buffer = new byte[BUFFER_LENGTH];
+		/// <summary>
+		/// The text after the last dot received, the start of a command whose end has not come yet.
+		/// </summary>
+		string unfinished = "";
 		private int recievedMessages = 0;
 
 		/// <summary>
@@ -322,10 +326,11 @@ namespace TELNONIX.Net
 						Disconnect();
 						return;
 					}
-					string rcvMsg = Encoding.ASCII.GetString(buffer,0,received);
-					// Each chunk is parsed alone; a command split across two reads is handled as
-					// two fragments.
-					ProcessMessages(rcvMsg);
+					string rcvMsg = unfinished + Encoding.ASCII.GetString(buffer,0,received);
+					// A command split across two reads waits after its last dot for the rest.
+					int end = rcvMsg.LastIndexOf('.') + 1;
+					unfinished = rcvMsg.Substring(end);
+					ProcessMessages(rcvMsg.Substring(0,end));
 					// Re-arm the receive only after processing, so the shared buffer is not
 					// overwritten mid-parse.
 					socket.BeginReceive(buffer,0,buffer.Length,SocketFlags.None,new AsyncCallback(OnReceiveMsg),socket);
@@ -560,9 +565,8 @@ namespace TELNONIX.Net
 		// Mouse clicked an object.
 		public ClickState Handle_MouseClick(int x,int y,ArrayList selectedObjects){
 			object up;
-			// Outside ChooseStart an empty selection still indexes the list and throws
-			// ArgumentOutOfRangeException.
-			if(selectedObjects.Count > 0 || myState != MoveStates.ChooseStart){
+			// An empty selection drops anything held and restarts the turn.
+			if(selectedObjects.Count > 0){
 				up = selectedObjects[selectedObjects.Count-1];	
 			}else{
 				ReleaseObject();
@@ -605,7 +609,8 @@ namespace TELNONIX.Net
 				return ReleaseState.Invalid;
 			}
 
-			if(selectedObjects.Count > 0 || myState != MoveStates.ChooseEnd)
+			// A release over no tile, an empty selection included, drops the held object.
+			if(selectedObjects.Count > 0 || myState == MoveStates.ChooseEnd)
 			{
 				bool found = false;
 				for(int i=selectedObjects.Count-1;i>=0;i--){

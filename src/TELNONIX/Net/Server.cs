@@ -481,6 +481,9 @@ namespace TELNONIX.Net
 			ConnectedUsers.Add(user);
 
 			user.PlayerNumber = ConnectedUsers.Count;
+			// A seat left by a user who went is the one the newcomer takes.
+			if(ConnectedUsers.Count == 2)
+				user.PlayerNumber = 3 - ((User)ConnectedUsers[0]).playerNumber;
 			user.SendMessage("Player " + user.PlayerNumber);
 
 			if(user.playerNumber == 1)
@@ -544,6 +547,13 @@ namespace TELNONIX.Net
 					txt = txt.Trim();
 					ProcessMessage(user, txt);
 				}
+				else
+				{
+					// Nothing received: the user closed the connection.
+					user.Disconnect();
+					lock(Synchronizer) ConnectedUsers.Remove(user);
+					return;
+				}
 				
 				user.workSocket.BeginReceive(user.buffer, 0, User.BUFFER_SIZE,
 					SocketFlags.None, new System.AsyncCallback(OnReceiveData), user);
@@ -551,12 +561,12 @@ namespace TELNONIX.Net
 			catch(ObjectDisposedException)
 			{
 				user.Disconnect();
-				ConnectedUsers.Remove(user);
+				lock(Synchronizer) ConnectedUsers.Remove(user);
 			}
 			catch(SocketException)
 			{
 				user.Disconnect();
-				ConnectedUsers.Remove(user);
+				lock(Synchronizer) ConnectedUsers.Remove(user);
 			}
 		}
 
@@ -631,6 +641,22 @@ namespace TELNONIX.Net
 
 		}
         #region Board Logic
+		/// <summary>
+		/// Reads one number of a wall command; a word that is not a number refuses the command.
+		/// </summary>
+		/// <param name="arg">[String] arg: The word to read.</param>
+		private int WallArgument(string arg)
+		{
+			try
+			{
+				return Convert.ToInt32(arg, 10);
+			}
+			catch(Exception)
+			{
+				throw new Exceptions.CommandException("Wall was found to be invalid.");
+			}
+		}
+
 		/// <summary>
 		/// Handles a single command from a client.
 		/// </summary>
@@ -757,9 +783,9 @@ namespace TELNONIX.Net
 					throw new Exceptions.CommandException("Tried to play move for player " + user.playerNumber + " when it was player " + PlayerTurn + "'s move.");
 
 				int playerNumber = user.playerNumber;
-				int wallX = Convert.ToInt32(args[1], 10);
-				int wallY = Convert.ToInt32(args[2], 10);
-                int remainingWallsPlayerX = Convert.ToInt32(args[3], 10);
+				int wallX = WallArgument(args[1]);
+				int wallY = WallArgument(args[2]);
+                int remainingWallsPlayerX = WallArgument(args[3]);
 
 				if(Board.CanPlaceWall(playerNumber, remainingWallsPlayerX,
 					wallX, wallY, Wall.Orientations.Horizontal))
@@ -779,10 +805,10 @@ namespace TELNONIX.Net
 				if(user.playerNumber != PlayerTurn)
 					throw new Exceptions.CommandException("Tried to play move for player " + user.playerNumber + " when it was player " + PlayerTurn + "'s move.");
 
-				int deltaX = Convert.ToInt32(args[1], 10);
-				int deltaY = Convert.ToInt32(args[2], 10);
+				int deltaX = WallArgument(args[1]);
+				int deltaY = WallArgument(args[2]);
 
-				int remainingWallsPlayerX = Convert.ToInt32(args[3], 10);
+				int remainingWallsPlayerX = WallArgument(args[3]);
 				int playerNumber = user.playerNumber;
 
 				if(Board.CanPlaceWall(playerNumber, remainingWallsPlayerX,
@@ -805,7 +831,7 @@ namespace TELNONIX.Net
 				try
 				{
 					user.Disconnect();
-					ConnectedUsers.Remove(user);
+					lock(Synchronizer) ConnectedUsers.Remove(user);
 				}
 				catch(SocketException)
 				{
