@@ -11,7 +11,7 @@ namespace Seldador.Arcball {
 
 		Vector3fT stVec = new Vector3fT();
 		Vector3fT enVec = new Vector3fT();
-		float adjusM33idth = 2.0f;
+		float adjustWidth = 2.0f;
 		float adjustHeight = 2.0f;
 
 		bool mouseDown = false;
@@ -37,12 +37,12 @@ namespace Seldador.Arcball {
 			// Set new bounds 
 			if (newWidth > 1.0 && newHeight > 1.0) 
 			{
-				adjusM33idth = 1.0f / ((newWidth-1.0f) * 0.5f);
+				adjustWidth = 1.0f / ((newWidth-1.0f) * 0.5f);
 				adjustHeight = 1.0f / ((newHeight-1.0f) * 0.5f);
 			}
 			else 
 			{
-				adjusM33idth = 2.0f;
+				adjustWidth = 2.0f;
 				adjustHeight = 2.0f;
 			}
 		}
@@ -51,11 +51,11 @@ namespace Seldador.Arcball {
 		/// Y is flipped because window rows grow downward. Points outside the unit circle are
 		/// pulled to its rim with Z = 0. Either way the result has length 1.
 		/// </summary>
-		public Vector3fT MapPointToSphere(float x, float y, float adjusM33idth, float adjustHeight) 
+		public Vector3fT MapPointToSphere(float x, float y, float adjustWidth, float adjustHeight) 
 		{
 			Vector3fT temp = new Vector3fT();
 
-			x = x*adjusM33idth - 1.0f;
+			x = x*adjustWidth - 1.0f;
 			y = 1.0f - y*adjustHeight;
 
 			float length2 = (float)(x*x+y*y);
@@ -78,7 +78,7 @@ namespace Seldador.Arcball {
 		public void Click(int x, int y) 
 		{
 			//Mouse down - record start position
-			stVec = MapPointToSphere(x,y,adjusM33idth,adjustHeight);
+			stVec = MapPointToSphere(x,y,adjustWidth,adjustHeight);
 			mouseDown = true;
 		}
 		public void Release() { mouseDown = false; }
@@ -95,7 +95,7 @@ namespace Seldador.Arcball {
 
 			//called on mouse move (drag).
 			//Convert mouse position to sphere position
-			enVec = MapPointToSphere(x,y,adjusM33idth,adjustHeight);
+			enVec = MapPointToSphere(x,y,adjustWidth,adjustHeight);
 
 			//calculate cross prouduct/dot product.
 			Vector3fT perpVec = Vector3fT.Cross(stVec,enVec);
