@@ -229,13 +229,13 @@ namespace TELNONIX.Net
 		public Board2 Board;
 
 		// Event Handling
-		ClientEventHandler i;
+		ClientEventHandler clientEventHandler;
 		public event ClientEventHandler EventHandler
 		{
 			// Subscription is locked so adding or removing handlers from another thread does not
 			// lose an update to the delegate.
-			add { lock(this) { i += value; } }
-			remove { lock(this) { i -= value; } }
+			add { lock(this) { clientEventHandler += value; } }
+			remove { lock(this) { clientEventHandler -= value; } }
 		}
 		public Tile MyTile
 		{
@@ -254,8 +254,8 @@ namespace TELNONIX.Net
 		protected virtual void PostEvent(ClientEventArgs e){
 			// Handlers run on the calling thread, which for server messages is the socket callback
 			// thread, not the UI thread.
-			if(i!=null)
-				i(this,e);
+			if(clientEventHandler!=null)
+				clientEventHandler(this,e);
 		}
 
 		// Gets the current state of the client at this moment.
@@ -369,8 +369,6 @@ namespace TELNONIX.Net
 		/// not return fall through to Success at the end.
 		/// </summary>
 		private MsgHandlerResult HandleMessage(string message){
-			string dispMessage = "Recieved \"" + message + "\".";
-
 			string[] split = message.Split(' ');
 			string prefix = split[0].ToLower();
 			// "player N" assigns this client's seat; only 1 or 2 is accepted, and the
@@ -475,23 +473,23 @@ namespace TELNONIX.Net
 					return MsgHandlerResult.Success;
 				}catch(Exception){return MsgHandlerResult.Failure;}			
 			}else if(prefix == "placehwall" && split.Length == 5){
-				int index, y, x, player;
+				int player, y, x, index;
 				try{
-					index = Convert.ToInt32(split[1],10);
+					player = Convert.ToInt32(split[1],10);
 					x = Convert.ToInt32(split[2],10);
 					y = Convert.ToInt32(split[3],10);
-					player = Convert.ToInt32(split[4],10);
-					Board.PlaceWall(index,player,x,y,Wall.Orientations.Horizontal);
+					index = Convert.ToInt32(split[4],10);
+					Board.PlaceWall(player,index,x,y,Wall.Orientations.Horizontal);
 					return MsgHandlerResult.Success;
 				}catch(Exception e1){PostEvent(new ClientEventArgs(new Say("Uh oh: " + e1)));return MsgHandlerResult.Failure;}			
 			}else if(prefix == "placevwall" && split.Length == 5){
-				int index, y, x, player;
+				int player, y, x, index;
 				try{
-					index = Convert.ToInt32(split[1],10);
+					player = Convert.ToInt32(split[1],10);
 					x = Convert.ToInt32(split[2],10);
 					y = Convert.ToInt32(split[3],10);
-					player = Convert.ToInt32(split[4],10);
-					Board.PlaceWall(index,player,x,y,Wall.Orientations.Vertical);
+					index = Convert.ToInt32(split[4],10);
+					Board.PlaceWall(player,index,x,y,Wall.Orientations.Vertical);
 					return MsgHandlerResult.Success;
 				}catch(Exception e1){PostEvent(new ClientEventArgs(new Say("Uh oh: " + e1)));return MsgHandlerResult.Failure;}			
 			}else if(prefix == "say" && split.Length > 1){
@@ -577,14 +575,14 @@ namespace TELNONIX.Net
 			// Picking advances to ChooseEnd; anything else drops the selection and restarts the
 			// turn.
 			if(IsMyPawn(up) && MoveState == MoveStates.ChooseStart){
-				pickedObject = (Pawn)up;
+				pickedObject = up;
 				myState = MoveStates.ChooseEnd;
 				return ClickState.OK;
 			}else if(IsMyWall(up) && MoveState == MoveStates.ChooseStart){
 				Wall w = (Wall)up;
 				if(!w.Moved)
 				{
-					pickedObject = (Wall)up;
+					pickedObject = up;
 					myState = MoveStates.ChooseEnd;
 					return ClickState.OK;
 				}
@@ -723,7 +721,7 @@ namespace TELNONIX.Net
 
 		/// <summary>
 		/// Sends a wall back to its owner's row beside the board: x 11.25 for Player1, -2.5 for
-		/// Player2, stacked by index. Index 3 gives y 3*... (3-1)*1.25-0.25 = 2.25.
+		/// Player2, stacked by index. Index 3 gives y (3-1)*1.25-0.25 = 2.25.
 		/// </summary>
 		private void ResetWall(Wall w)
 		{
@@ -818,39 +816,39 @@ namespace TELNONIX.Net
 			else if(IsMyPawn(pickedObject))
 			{
 				Tile pos = Board.GetTile(Player.Position.X,Player.Position.Y);
-				int x_diff2 = pos.X - t.X;
-				int y_diff2 = pos.Y - t.Y;
+				int x_diff = pos.X - t.X;
+				int y_diff = pos.Y - t.Y;
 				
-				if(x_diff2 == -1 && y_diff2 == 0 && Board.CanMoveRight(PlayerNumber)){
+				if(x_diff == -1 && y_diff == 0 && Board.CanMoveRight(PlayerNumber)){
 					// Clear the old path before drawing, so only the current target stays lit.
 					RemoveHighlightPathTo(t);
 					HighlightPathTo(t);
 					return DragState.CanMove;
-				}else if(x_diff2 == 1 && y_diff2 == 0 && Board.CanMoveLeft(PlayerNumber)){
+				}else if(x_diff == 1 && y_diff == 0 && Board.CanMoveLeft(PlayerNumber)){
 					RemoveHighlightPathTo(t);
 					HighlightPathTo(t);
 					return DragState.CanMove;
-				}else if(y_diff2 == -1 && x_diff2 == 0 && Board.CanMoveUp(PlayerNumber)){
+				}else if(y_diff == -1 && x_diff == 0 && Board.CanMoveUp(PlayerNumber)){
 					RemoveHighlightPathTo(t);
 					HighlightPathTo(t);
 					return DragState.CanMove;
-				}else if(y_diff2 == 1 && x_diff2 == 0 && Board.CanMoveDown(PlayerNumber)){
+				}else if(y_diff == 1 && x_diff == 0 && Board.CanMoveDown(PlayerNumber)){
 					RemoveHighlightPathTo(t);
 					HighlightPathTo(t);
 					return DragState.CanMove;
-				}else if(x_diff2 == -2 && y_diff2 == 0 && Board.CanJumpRight(PlayerNumber)){
+				}else if(x_diff == -2 && y_diff == 0 && Board.CanJumpRight(PlayerNumber)){
 					RemoveHighlightPathTo(t);
 					HighlightPathTo(t);
 					return DragState.CanJump;	
-				}else if(x_diff2 == 2 && y_diff2 == 0 && Board.CanJumpLeft(PlayerNumber)){
+				}else if(x_diff == 2 && y_diff == 0 && Board.CanJumpLeft(PlayerNumber)){
 					RemoveHighlightPathTo(t);
 					HighlightPathTo(t);
 					return DragState.CanJump;	
-				}else if(y_diff2 == -2 && x_diff2 == 0 && Board.CanJumpUp(PlayerNumber)){
+				}else if(y_diff == -2 && x_diff == 0 && Board.CanJumpUp(PlayerNumber)){
 					RemoveHighlightPathTo(t);
 					HighlightPathTo(t);
 					return DragState.CanJump;	
-				}else if(y_diff2 == 2 && x_diff2 == 0 && Board.CanJumpDown(PlayerNumber)){
+				}else if(y_diff == 2 && x_diff == 0 && Board.CanJumpDown(PlayerNumber)){
 					RemoveHighlightPathTo(t);
 					HighlightPathTo(t);
 					return DragState.CanJump;	
@@ -921,7 +919,7 @@ namespace TELNONIX.Net
 		private bool IsMyPawn(object o)
 		{
 			// Reference comparison against our pawn; the opponent's pawn never matches.
-			if(o is Pawn && (Pawn)o == Player.Pawn)
+			if(o is Pawn && o == Player.Pawn)
 				return true;
 			else
 				return false;
@@ -930,7 +928,7 @@ namespace TELNONIX.Net
 		private bool IsMyWall(object o)
 		{
 			// Requires Player to be set; before the "player" message this dereferences null.
-			if(o is Wall && Player.WallList.Contains((Wall)o))
+			if(o is Wall && Player.WallList.Contains(o))
 				return true;
 			else
 				return false;

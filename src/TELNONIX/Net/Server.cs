@@ -785,13 +785,13 @@ namespace TELNONIX.Net
 				int playerNumber = user.playerNumber;
 				int wallX = WallArgument(args[1]);
 				int wallY = WallArgument(args[2]);
-                int remainingWallsPlayerX = WallArgument(args[3]);
+                int wallNumber = WallArgument(args[3]);
 
-				if(Board.CanPlaceWall(playerNumber, remainingWallsPlayerX,
+				if(Board.CanPlaceWall(playerNumber, wallNumber,
 					wallX, wallY, Wall.Orientations.Horizontal))
 				{
-					MessageAll("placehwall " + playerNumber + " " + wallX + " " + wallY + " " + remainingWallsPlayerX);
-					Board.PlaceWall(playerNumber, remainingWallsPlayerX,
+					MessageAll("placehwall " + playerNumber + " " + wallX + " " + wallY + " " + wallNumber);
+					Board.PlaceWall(playerNumber, wallNumber,
 						wallX, wallY, Wall.Orientations.Horizontal);
 					NextTurn();
 				}
@@ -805,24 +805,24 @@ namespace TELNONIX.Net
 				if(user.playerNumber != PlayerTurn)
 					throw new Exceptions.CommandException("Tried to play move for player " + user.playerNumber + " when it was player " + PlayerTurn + "'s move.");
 
-				int deltaX = WallArgument(args[1]);
-				int deltaY = WallArgument(args[2]);
+				int wallX = WallArgument(args[1]);
+				int wallY = WallArgument(args[2]);
 
-				int remainingWallsPlayerX = WallArgument(args[3]);
+				int wallNumber = WallArgument(args[3]);
 				int playerNumber = user.playerNumber;
 
-				if(Board.CanPlaceWall(playerNumber, remainingWallsPlayerX,
-					deltaX, deltaY, Wall.Orientations.Vertical))
+				if(Board.CanPlaceWall(playerNumber, wallNumber,
+					wallX, wallY, Wall.Orientations.Vertical))
 				{
-					Board.PlaceWall(playerNumber, remainingWallsPlayerX, deltaX, deltaY, Wall.Orientations.Vertical);
-					MessageAll("placevwall " + playerNumber + " " + deltaX + " " + deltaY + " " + remainingWallsPlayerX);
+					Board.PlaceWall(playerNumber, wallNumber, wallX, wallY, Wall.Orientations.Vertical);
+					MessageAll("placevwall " + playerNumber + " " + wallX + " " + wallY + " " + wallNumber);
 					NextTurn();
 		                }
 				else
 					throw new Exceptions.CommandException("Move was found to be invalid.");
 			}
 			#endregion
-			else if(args[0].ToLower() == "say" && message.Length > 4) // say
+			else if(command == "say" && message.Length > 4) // say
 			{
 				MessageAll("say " + user.name + " says \"" + message.Substring(4,message.Length-4) + "\"");
 			}

@@ -102,7 +102,7 @@ namespace TELNONIX.Net
 			try 
 			{
 				if(workerCallback == null)
-					workerCallback = new AsyncCallback(callback);
+					workerCallback = callback;
 				workSocket.BeginReceive(buffer, 0, buffer.Length, SocketFlags.None, workerCallback, this);
 			}
 			catch(SocketException e)
