@@ -58,7 +58,7 @@ namespace Seldador.Arcball {
 			x = x*adjustWidth - 1.0f;
 			y = 1.0f - y*adjustHeight;
 
-			float length2 = (float)(x*x+y*y);
+			float length2 = x*x+y*y;
 			if (length2 > 1.0) 
 			{
 				float norm = (float)(1.0/System.Math.Sqrt(length2));

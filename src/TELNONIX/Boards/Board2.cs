@@ -135,14 +135,14 @@ namespace TELNONIX.Boards
 			// units; their wall numbers are 1 to 10, matching the 1-based wn used when placing.
 			for (int i = 0; i < 10; i++)
 			{
-				MyWalls[i] = new Wall(new Point3Df(-2.5f, (float)i * 1.25f - 0.25f, 0.16f), i+1, Colors.Wallpaper2);
+				MyWalls[i] = new Wall(new Point3Df(-2.5f, i * 1.25f - 0.25f, 0.16f), i+1, Colors.Wallpaper2);
 				MyPlayers[1].WallList.Add(MyWalls[i]);
 				TELNONIX.Geometry.Namestack.al.Add(MyWalls[i]);
 			}
 			// Walls 10 to 19 go to the first player, stacked on the other side at x = 11.25.
 			for (int i = 0; i < 10; i++)
 			{
-				MyWalls[10 + i] = new Wall(new Point3Df(11.25f, (float)i * 1.25f - 0.25f, 0.16f), i+1, Colors.Wallpaper1);
+				MyWalls[10 + i] = new Wall(new Point3Df(11.25f, i * 1.25f - 0.25f, 0.16f), i+1, Colors.Wallpaper1);
 				MyPlayers[0].WallList.Add(MyWalls[10+i]);
 				TELNONIX.Geometry.Namestack.al.Add(MyWalls[10 + i]);
 			}
@@ -611,13 +611,13 @@ namespace TELNONIX.Boards
             }
             // Save our old variables
             bool OldUp1 = t1.WallUp;
-            bool OldUp2 = t1.AnnexUp;
+            bool OldAnnexUp1 = t1.AnnexUp;
             bool OldRight1 = t1.WallRight;
-            bool OldRight2 = t1.AnnexRight;
-            bool OldUp3 = t2.WallUp;
-            bool OldUp4 = t2.AnnexUp;
-            bool OldRight3 = t2.WallRight;
-            bool OldRight4 = t2.AnnexRight; 
+            bool OldAnnexRight1 = t1.AnnexRight;
+            bool OldUp2 = t2.WallUp;
+            bool OldAnnexUp2 = t2.AnnexUp;
+            bool OldRight2 = t2.WallRight;
+            bool OldAnnexRight2 = t2.AnnexRight; 
             
             bool r = false;
             
@@ -639,13 +639,13 @@ namespace TELNONIX.Boards
                     if (!PathToVictoryExists(this.Player1) || !PathToVictoryExists(this.Player2))
                         r = true;
 					t1.WallUp = OldUp1;
-					t1.AnnexUp = OldUp2;
+					t1.AnnexUp = OldAnnexUp1;
 					t1.WallRight = OldRight1;
-					t1.AnnexRight = OldRight2;
-					t2.WallUp = OldUp3;
-					t2.AnnexUp = OldUp4;
-					t2.WallRight = OldRight3;
-					t2.AnnexRight = OldRight4;
+					t1.AnnexRight = OldAnnexRight1;
+					t2.WallUp = OldUp2;
+					t2.AnnexUp = OldAnnexUp2;
+					t2.WallRight = OldRight2;
+					t2.AnnexRight = OldAnnexRight2;
                     // Restores the search for the player it held before, on the board without the
                     // probe wall.
                     UpdateBFS(P);
@@ -661,13 +661,13 @@ namespace TELNONIX.Boards
                     if (!PathToVictoryExists(this.Player1) || !PathToVictoryExists(this.Player2))
                         r = true;
 					t1.WallUp = OldUp1;
-					t1.AnnexUp = OldUp2;
+					t1.AnnexUp = OldAnnexUp1;
 					t1.WallRight = OldRight1;
-					t1.AnnexRight = OldRight2;
-					t2.WallUp = OldUp3;
-					t2.AnnexUp = OldUp4;
-					t2.WallRight = OldRight3;
-					t2.AnnexRight = OldRight4;
+					t1.AnnexRight = OldAnnexRight1;
+					t2.WallUp = OldUp2;
+					t2.AnnexUp = OldAnnexUp2;
+					t2.WallRight = OldRight2;
+					t2.AnnexRight = OldAnnexRight2;
                     UpdateBFS(P);
                     return r;
 
@@ -693,8 +693,7 @@ namespace TELNONIX.Boards
                 {
                     t = GetTile(i, 8);
                     n = BFS.GetNode(t);
-                    // 16000 is the cost the search reports for a tile it did not reach.
-                    if (BFS.CostOfTravel(n) != 16000)
+                    if (BFS.CostOfTravel(n) != BreadthFirstSearch.Unreached)
                         return true;
                 }
                 return false;
@@ -706,7 +705,7 @@ namespace TELNONIX.Boards
                 {
                     t = GetTile(i, 0);
                     n = BFS.GetNode(t);
-                    if (BFS.CostOfTravel(n) != 16000)
+                    if (BFS.CostOfTravel(n) != BreadthFirstSearch.Unreached)
                         return true;
                 }
                 return false;
